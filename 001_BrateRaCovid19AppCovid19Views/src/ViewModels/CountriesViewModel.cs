@@ -49,8 +49,8 @@ namespace BrateRa.Covid19.AppCovid19.ViewModels
 
         public ICommand CommandHistorical { get; }
 
-        // A reload while a load is under way joins it: the RefreshView, its IsRefreshing bound to IsBusy,
-        // runs ReloadCommand as soon as the first load sets IsBusy.
+        // A reload while a load is under way joins it: when the page binds, the RefreshView takes IsBusy
+        // (true while the first load runs) as IsRefreshing and so runs ReloadCommand.
         private Task Load() => loading = loading.IsCompleted ? LoadCountries() : loading;
 
         // Not skipped when IsBusy is already true: the RefreshView sets it before it runs ReloadCommand.
