@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace BrateRa.Covid19.AppCovid19.ViewModels
 {
@@ -21,6 +23,24 @@ namespace BrateRa.Covid19.AppCovid19.ViewModels
         {
             get => title;
             set => SetProperty(ref title, value);
+        }
+
+        // IsBusy while the work runs; a failure is caught and leaves the page as it was.
+        protected async Task RunBusy(Func<Task> work)
+        {
+            IsBusy = true;
+            try
+            {
+                await work();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         protected void SetProperty<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "")

@@ -54,23 +54,11 @@ namespace BrateRa.Covid19.AppCovid19.ViewModels
         private Task Load() => loading = loading.IsCompleted ? LoadCountries() : loading;
 
         // Not skipped when IsBusy is already true: the RefreshView sets it before it runs ReloadCommand.
-        private async Task LoadCountries()
+        private Task LoadCountries() => RunBusy(async () =>
         {
-            IsBusy = true;
-            try
-            {
-                loaded = await client.GetCountriesAsync();
-                Search(searchText);
-            }
-            catch (Exception ex)
-            {
-                System.Diagnostics.Debug.WriteLine(ex);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-        }
+            loaded = await client.GetCountriesAsync();
+            Search(searchText);
+        });
 
         // Shows the loaded countries whose name holds the text; a reload keeps the search.
         private void Search(string text)

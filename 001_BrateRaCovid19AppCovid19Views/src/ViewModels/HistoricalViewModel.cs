@@ -25,29 +25,17 @@ namespace BrateRa.Covid19.AppCovid19.ViewModels
         }
 
         // A country the API has no history for (404) leaves the list empty.
-        private async Task LoadDays(string country)
+        private Task LoadDays(string country) => RunBusy(async () =>
         {
-            IsBusy = true;
-            try
+            var timeline = (await client.GetHistoricalAsync(country)).Timeline;
+            Days = new ObservableCollection<HistoricalDay>(timeline.Cases.Select(day => new HistoricalDay
             {
-                var timeline = (await client.GetHistoricalAsync(country)).Timeline;
-                Days = new ObservableCollection<HistoricalDay>(timeline.Cases.Select(day => new HistoricalDay
-                {
-                    Date = day.Key,
-                    Cases = day.Value,
-                    Deaths = timeline.Deaths[day.Key],
-                    Recovered = timeline.Recovered[day.Key],
-                }));
-            }
-            catch (Exception ex)
-            {
-                System.Diagnostics.Debug.WriteLine(ex);
-            }
-            finally
-            {
-                IsBusy = false;
-            }
-        }
+                Date = day.Key,
+                Cases = day.Value,
+                Deaths = timeline.Deaths[day.Key],
+                Recovered = timeline.Recovered[day.Key],
+            }));
+        });
     }
 
     /// <summary>
