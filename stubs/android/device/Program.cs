@@ -43,9 +43,10 @@ namespace AndroidDevice
                         tabs.CurrentPage = tab;
                         break;
                     case "tap":
+                        var (text, nth) = (argument, 1);
                         var last = argument.LastIndexOf(' ');
-                        var nth = last > 0 && int.TryParse(argument.Substring(last + 1), out var n) ? n : 1;
-                        var text = last > 0 && argument.Substring(last + 1) == nth.ToString() ? argument.Substring(0, last) : argument;
+                        if (last > 0 && int.TryParse(argument.Substring(last + 1), out var n))
+                            (text, nth) = (argument.Substring(0, last), n);
                         var touch = touches.Where(t => t.Text == text).Skip(nth - 1).FirstOrDefault();
                         if (touch.Touch == null) { Console.WriteLine($"nothing to tap: {text} {nth}"); continue; }
                         touch.Touch();
