@@ -7,14 +7,14 @@ namespace BrateRa.Covid19.AppCovid19.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CountriesPage : ContentPage
     {
-        private CountriesViewModel view;
+        private CountriesViewModel viewModel;
 
         public CountriesPage()
         {
             InitializeComponent();
             // Navigation is passed in the constructor so the view model can open the detail and
             // history pages from its commands.
-            BindingContext = view = new CountriesViewModel(Navigation);
+            BindingContext = viewModel = new CountriesViewModel(Navigation);
         }
     }
 }
