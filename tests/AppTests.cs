@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using BrateRa.Covid19.AppCovid19.Droid;
@@ -14,9 +15,11 @@ namespace BrateRa.Covid19.Tests
 {
     public class AppTests
     {
-        // Starts the app as the device does and waits for the countries page to load.
+        // Starts the app as the device does and waits for the countries page to load. The app gets no main
+        // thread, so Forms applies bindings at once instead of posting them to xunit's context.
         private static async Task<(NavigationPage Tab, CountriesViewModel Model)> Start()
         {
+            SynchronizationContext.SetSynchronizationContext(null);
             Activity.Launch(typeof(MainActivity).Assembly);
             var tab = (NavigationPage)((TabbedPage)Application.Current.MainPage).Children[0];
             var model = (CountriesViewModel)tab.RootPage.BindingContext;
